@@ -23,7 +23,6 @@ public class TutorialPanel : MonoBehaviour
 		"Follow along to learn how to play.",											"[i]Tap the screen to continue[-]",
 		"",																				"To move the rat though the maze, flick your finger up across the screen in the direction indicated.",
 		"",																				"",
-		"",																				"",
 		"Well done, you can flick your finger anywhere on the screen to move in the direction flicked.\nNow move to the right",	"",
 		"",																				"",
 		"Dead End! You need to move left and down to get closer to the cheese",			"[i]Tap the screen to continue",
@@ -39,7 +38,6 @@ public class TutorialPanel : MonoBehaviour
 	{
 		"Follow along to learn how to play.",											"[i]Tap the screen to continue[-]",
 		"",																				"To move Cu Cat though the maze, flick your finger up across the screen in the direction indicated.",
-		"",																				"",
 		"",																				"",
 		"Well done, you can flick your finger anywhere on the screen to move in the direction flicked.\nNow move to the right",	"",
 		"",																				"",

@@ -1,0 +1,5 @@
+public class PBProjectProperties
+{
+	public static readonly string AppTitle = "Rat Maze";
+	public static readonly bool CheatMode = false;
+}

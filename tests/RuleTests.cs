@@ -1,0 +1,101 @@
+using UnityEngine;
+using Xunit;
+
+public class RuleTests
+{
+	static string Maze(MazeCreator.MazeCreator creator)
+	{
+		string rows = "";
+		for(int y = creator.Maze.GetLength(1) - 1; y >= 0; y--)
+		{
+			for(int x = 0; x < creator.Maze.GetLength(0); x++)
+			{
+				rows += creator.Maze[x, y] == 255 ? '#' : '.';
+			}
+			rows += "\n";
+		}
+		return rows;
+	}
+
+	[Fact]
+	public void MazeGeneration()
+	{
+		Engine.Reset();
+		MazeCreator.MazeCreator creator = new GameObject("Maze").AddComponent<MazeCreator.MazeCreator>();
+		Assert.Equal(new Vector2(1, 3), creator.CreateMaze(7, 7, 1));
+		Assert.Equal("#########\n#.......#\n#.#.#####\n#.#.....#\n#.#####.#\n#.#...#.#\n###.#.#.#\n#...#...#\n#########\n", Maze(creator));
+
+		string first = Maze(creator);
+		creator.CreateMaze(31, 31, 5);
+		string seeded = Maze(creator);
+		creator.CreateMaze(31, 31, 5);
+		Assert.Equal(seeded, Maze(creator));
+		Assert.NotEqual(first, seeded);
+
+		// a tree over the rooms: every room reached, and one passage fewer than rooms
+		Vector2 last;
+		Vector2[,] cameFrom = creator.Walk(Vector2.one, out last);
+		int open = 0;
+		for(int x = 1; x <= 31; x++)
+		{
+			for(int y = 1; y <= 31; y++)
+			{
+				if(creator.Maze[x, y] != 255) open++;
+				if(x % 2 == 1 && y % 2 == 1) Assert.NotEqual(Vector2.zero, cameFrom[x, y]);
+			}
+		}
+		Assert.Equal(2 * 16 * 16 - 1, open);
+	}
+
+	[Fact]
+	public void SavedTimesAndQuotedText()
+	{
+		float[] times = PBInfo.ArrayFromString<float>("12.5|x|3", '|', 5, -1);
+		Assert.Equal(new float[] { 12.5f, -1, 3, -1, -1 }, times);
+		Assert.Equal("12.5|-1|3|-1|-1", PBInfo.StringFromArray<float>(times, '|'));
+		Assert.Equal(new string[] { "Well, done", "" }, PBInfo.splitQuotedString("\"Well, done\",\"\"\r", ','));
+	}
+
+	[Fact]
+	public void RatMoves()
+	{
+		Scene.BuildTestPanel();
+		Scene.Frames(Scene.FrameTime);
+		MazeManager manager = Scene.mazeManager;
+		manager.seed = 1;
+		manager.CreateMaze(7, 7);
+		MazeManager.UseTapControlMethod = false;
+		Scene.Swipe(new Vector2(1, 0));
+		Scene.Frames(1);
+		Assert.Equal(new Vector2(1, 3), manager.currentPosition);
+
+		Scene.Swipe(new Vector2(0, 1));
+		Scene.Frames(1);
+		Scene.Swipe(new Vector2(1, 0));
+		Scene.Swipe(new Vector2(0, -1));
+		Scene.Frames(1);
+		Assert.Equal(new Vector2(3, 5), manager.currentPosition);
+
+		MazeManager.UseTapControlMethod = true;
+		Scene.Tap(2, 5);
+		Scene.Frames(1);
+		Assert.Equal(new Vector2(3, 5), manager.currentPosition);
+		MazeManager.UseTapControlMethod = false;
+	}
+
+	[Fact]
+	public void LevelLock()
+	{
+		PlayerPrefs.DeleteAll();
+		Scene.BuildMain();
+		Scene.Frames(Scene.FrameTime);
+		Scene.Run("play");
+		Scene.Run("level 2");
+		Assert.NotEqual(MazeMainPanel.GameState.MazePlaying, Scene.mainPanel.gameState);
+
+		MazeMainPanel.bestTime[0] = 10;
+		MazeMainPanel.bestTime[2] = 10;
+		MazeMainPanel.CalculateTotalScore();
+		Assert.Equal(MazeMainPanel.ScoreForTimeLeft(10), MazeMainPanel.totalScore);
+	}
+}
