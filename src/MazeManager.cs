@@ -141,6 +141,7 @@ public class MazeManager : MonoBehaviour
 
 		if(cell == Vector2.one && MazeMainPanel.instance != null && MazeMainPanel.CurrentGameState() == MazeMainPanel.GameState.MazePlaying)
 		{
+			currentDestination = cell;
 			playerY = mazePlayer.transform.localPosition.y;
 			MazeMainPanel.SetGameState(MazeMainPanel.GameState.GoalReached);
 		}
