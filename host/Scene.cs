@@ -201,7 +201,7 @@ public static class Scene
 		{
 			if(label.enabled && label.text.Length > 0)
 			{
-				status.Append("\n  " + label.gameObject.name + ": " + label.text.Replace("\n", " / "));
+				status.Append("\n  " + label.text.Replace("\n", " / "));
 			}
 		}
 		return status.ToString();
