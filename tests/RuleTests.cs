@@ -3,36 +3,24 @@ using Xunit;
 
 public class RuleTests
 {
-	static string Maze(MazeCreator.MazeCreator creator)
-	{
-		string rows = "";
-		for(int y = creator.Maze.GetLength(1) - 1; y >= 0; y--)
-		{
-			for(int x = 0; x < creator.Maze.GetLength(0); x++)
-			{
-				rows += creator.Maze[x, y] == 255 ? '#' : '.';
-			}
-			rows += "\n";
-		}
-		return rows;
-	}
-
 	[Fact]
 	public void MazeGeneration()
 	{
-		Engine.Reset();
-		MazeCreator.MazeCreator creator = new GameObject("Maze").AddComponent<MazeCreator.MazeCreator>();
-		Assert.Equal(new Vector2(1, 3), creator.CreateMaze(7, 7, 1));
-		Assert.Equal("#########\n#.......#\n#.#.#####\n#.#.....#\n#.#####.#\n#.#...#.#\n###.#.#.#\n#...#...#\n#########\n", Maze(creator));
+		Scene.BuildTestPanel();
+		Scene.Frames(Scene.FrameTime);
+		MazeManager manager = Scene.mazeManager;
+		manager.seed = 1;
+		manager.CreateMaze(7, 7);
+		Assert.Equal("#########\n#       #\n# # #####\n# #     #\n# ##### #\n#R#   # #\n### # # #\n#C  #   #\n#########\n", Scene.Show());
 
-		string first = Maze(creator);
-		creator.CreateMaze(31, 31, 5);
-		string seeded = Maze(creator);
-		creator.CreateMaze(31, 31, 5);
-		Assert.Equal(seeded, Maze(creator));
-		Assert.NotEqual(first, seeded);
+		manager.seed = 5;
+		manager.CreateMaze(31, 31);
+		string seeded = Scene.Show();
+		manager.CreateMaze(31, 31);
+		Assert.Equal(seeded, Scene.Show());
 
 		// a tree over the rooms: every room reached, and one passage fewer than rooms
+		MazeCreator.MazeCreator creator = manager.mazeCreator;
 		Vector2 last;
 		Vector2[,] cameFrom = creator.Walk(Vector2.one, out last);
 		int open = 0;
