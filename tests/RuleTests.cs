@@ -3,14 +3,20 @@ using Xunit;
 
 public class RuleTests
 {
-	[Fact]
-	public void MazeGeneration()
+	// the test scene with the tutorial's maze
+	static MazeManager TutorialMaze()
 	{
 		Scene.BuildTestPanel();
 		Scene.Frames(Scene.FrameTime);
-		MazeManager manager = Scene.mazeManager;
-		manager.seed = 1;
-		manager.CreateMaze(7, 7);
+		Scene.mazeManager.seed = 1;
+		Scene.mazeManager.CreateMaze(7, 7);
+		return Scene.mazeManager;
+	}
+
+	[Fact]
+	public void MazeGeneration()
+	{
+		MazeManager manager = TutorialMaze();
 		Assert.Equal("#########\n#       #\n# # #####\n# #     #\n# ##### #\n#R#   # #\n### # # #\n#C  #   #\n#########\n", Scene.Show());
 
 		manager.seed = 5;
@@ -47,11 +53,7 @@ public class RuleTests
 	[Fact]
 	public void RatMoves()
 	{
-		Scene.BuildTestPanel();
-		Scene.Frames(Scene.FrameTime);
-		MazeManager manager = Scene.mazeManager;
-		manager.seed = 1;
-		manager.CreateMaze(7, 7);
+		MazeManager manager = TutorialMaze();
 		MazeManager.UseTapControlMethod = false;
 		Scene.Swipe(new Vector2(1, 0));
 		Scene.Frames(1);
