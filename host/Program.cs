@@ -15,7 +15,16 @@ public static class Program
 		string line;
 		while((line = Console.ReadLine()) != null)
 		{
-			if(!Scene.Run(line))
+			bool known;
+			try
+			{
+				known = Scene.Run(line);
+			}
+			catch(FormatException)
+			{
+				known = false;
+			}
+			if(!known)
 			{
 				Console.WriteLine("unknown command: " + line.Trim());
 				continue;

@@ -151,7 +151,7 @@ public static class Scene
 		Release();
 	}
 
-	// runs one command; false for one it does not know
+	// runs one command; false for one it does not know; a FormatException for a number it cannot read
 	public static bool Run(string command)
 	{
 		string[] words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -164,7 +164,7 @@ public static class Scene
 		{
 		case "wait": Frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return true;
 		case "swipe": Swipe(arg == "up" ? new Vector2(0, 1) : arg == "down" ? new Vector2(0, -1) : arg == "left" ? new Vector2(-1, 0) : new Vector2(1, 0)); return true;
-		case "tap": Tap(int.Parse(arg), int.Parse(words[2])); return true;
+		case "tap": Tap(int.Parse(arg), int.Parse(words.Length > 2 ? words[2] : "")); return true;
 		case "show": return true;
 		}
 		if(mainPanel == null)
