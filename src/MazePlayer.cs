@@ -49,16 +49,16 @@ public class MazePlayer : MonoBehaviour
 		
 	private Vector2 findDestination(Vector2 direction)
 	{
-		Vector2 deRatTine = _position;
+		Vector2 destination = _position;
 
 		while (true)
 		{
-			Vector2 nextPos = deRatTine + direction;
+			Vector2 nextPos = destination + direction;
 			if(!_creator.IsInside(nextPos) || _creator.GetCell(nextPos) == 255)
-				return deRatTine;
+				return destination;
 			if(_creator.GetExitsFromCell(nextPos).Count != 2)
 				return nextPos;
-			deRatTine = nextPos;
+			destination = nextPos;
 		}
 	}
 
