@@ -100,9 +100,7 @@ public class TutorialPanel : MonoBehaviour
 
                 for (int i = 0; i < 2; i++)
                 {
-                    string text = lineParts[i];
-
-                    messages.Add(text);
+                    messages.Add(lineParts[i]);
                 }
 			}
 			
@@ -282,7 +280,7 @@ public class TutorialPanel : MonoBehaviour
 			case 7:
 				mazeManager.currentDirection = MazeManager.Directions.Stopped;
 				singleFingerSprite.gameObject.SetActive(true);
-				tp = singleFingerSprite.gameObject.AddMissingComponent<TweenPosition>() as TweenPosition;
+				tp = singleFingerSprite.gameObject.AddMissingComponent<TweenPosition>();
 				EventDelegate.Add(tp.onFinished, downSwipeFinished);
 				downSwipeFinished();
 				MazeManager.inputOverride = true;
